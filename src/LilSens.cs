@@ -412,9 +412,7 @@ namespace MiniSensApplication
 
                         DataRow newRow = mDt.NewRow();
                         newRow[0] = epc;
-                        // A new row starts at "0", so TotalCount is the number of repeat reads
-                        // after the first one.
-                        newRow[1] = "0";
+                        newRow[1] = "1";
                         newRow[2] = readerName;
                         newRow[3] = time;
 
