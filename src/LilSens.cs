@@ -157,9 +157,8 @@ namespace MiniSensApplication
             string outMessage = "";
             bool connected = false;
 
-            // Only the first registered reader is connected; First throws if the config lists no
-            // readers.
-            ReaderAPI.CommonReader reader = Common.Readers.Values.First();
+            // Only Common.Reader is connected, the reader that StartReading and StopReading use.
+            ReaderAPI.CommonReader reader = Common.Reader;
 
             if (!reader.IsConnected)
             {

@@ -115,6 +115,19 @@ namespace LilSens.Tests
         }
 
         [Fact]
+        public void Load_ConnectsTheCurrentReader_WhenAnotherIsListedFirst()
+        {
+            string config = Path.Combine(folder, "T.xml");
+            File.WriteAllText(config, "<DemoConfig><CurrentReaderName>T</CurrentReaderName><Readers><Reader Name=\"Reader1\" Antenna=\"1\" IsLoop=\"false\" /><Reader Name=\"T\" Antenna=\"1\" IsLoop=\"false\" /></Readers></DemoConfig>");
+            Common.DemoConfig = new DemoConfig(config);
+            Open(null, "E2001111,1,-50\n");
+
+            Assert.Equal("Reading Tags on T.", Status);
+            WaitFor(() => Rows.Length == 1);
+            Assert.Equal("T", (string)Rows.Single()["Reader"]);
+        }
+
+        [Fact]
         public void Load_WithoutField_ReportsNoConnection_UntilConnectFindsIt()
         {
             Open("Antenna=\"1\" IsLoop=\"false\"");
