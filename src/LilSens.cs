@@ -69,8 +69,8 @@ namespace MiniSensApplication
                 string name = device["Name"] as string;
 
                 // Name is read with "as string", so a device with no Name property gives null here
-                // and ToUpper throws.
-                if (!name.ToUpper().Contains("HID"))
+                // and is skipped.
+                if (name == null || !name.ToUpper().Contains("HID"))
                 {
                     continue;
                 }

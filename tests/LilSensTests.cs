@@ -99,6 +99,8 @@ namespace LilSens.Tests
                 Directory.CreateDirectory(Path.Combine(devices, device[0]));
                 File.WriteAllText(Path.Combine(devices, device[0], "uevent"), "HID_ID=0003:" + device[2] + "\nHID_NAME=" + device[1] + "\n");
             }
+            Directory.CreateDirectory(Path.Combine(devices, "0"));
+            File.WriteAllText(Path.Combine(devices, "0", "uevent"), "HID_ID=0003:00001234:00005679\n");
             Environment.SetEnvironmentVariable("HID_DEVICES", devices);
             try
             {
