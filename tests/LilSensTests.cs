@@ -41,12 +41,12 @@ namespace LilSens.Tests
             File.Delete(Path.Combine(folder, "T.tags"));
         }
 
-        private void Open(string readerAttributes = null, string tags = null)
+        private void Open(string readerAttributes = null, string tags = null, string readersBefore = "")
         {
             if (readerAttributes != null)
             {
                 string config = Path.Combine(folder, "T.xml");
-                File.WriteAllText(config, "<DemoConfig><CurrentReaderName>T</CurrentReaderName><Readers><Reader Name=\"T\" " + readerAttributes + " /></Readers></DemoConfig>");
+                File.WriteAllText(config, "<DemoConfig><CurrentReaderName>T</CurrentReaderName><Readers>" + readersBefore + "<Reader Name=\"T\" " + readerAttributes + " /></Readers></DemoConfig>");
                 Common.DemoConfig = new DemoConfig(config);
             }
             if (tags != null)
@@ -119,10 +119,7 @@ namespace LilSens.Tests
         [Fact]
         public void Load_ConnectsTheCurrentReader_WhenAnotherIsListedFirst()
         {
-            string config = Path.Combine(folder, "T.xml");
-            File.WriteAllText(config, "<DemoConfig><CurrentReaderName>T</CurrentReaderName><Readers><Reader Name=\"Reader1\" Antenna=\"1\" IsLoop=\"false\" /><Reader Name=\"T\" Antenna=\"1\" IsLoop=\"false\" /></Readers></DemoConfig>");
-            Common.DemoConfig = new DemoConfig(config);
-            Open(null, "E2001111,1,-50\n");
+            Open("Antenna=\"1\" IsLoop=\"false\"", "E2001111,1,-50\n", "<Reader Name=\"Reader1\" Antenna=\"1\" IsLoop=\"false\" />");
 
             Assert.Equal("Reading Tags on T.", Status);
             WaitFor(() => Rows.Length == 1);
