@@ -138,7 +138,7 @@ namespace MiniSensApplication
             this.Name = "LilSens";
             this.Text = "LilSens";
             this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.LilSens_FormClosing);
-            this.Load += new System.EventHandler(this.Form1_Load);
+            this.Load += new System.EventHandler(this.LilSens_Load);
             ((System.ComponentModel.ISupportInitialize)(this.dgvTagReads)).EndInit();
             this.ResumeLayout(false);
 

@@ -33,7 +33,7 @@ namespace MiniSensApplication
         /// one whose name equals CurrentReaderName becomes Common.Reader, which StartReading uses.
         /// Connection and inventory start before the form is first shown.
         /// </summary>
-        private void Form1_Load(object sender, EventArgs e)
+        private void LilSens_Load(object sender, EventArgs e)
         {
             string readerName = Common.DemoConfig.CurrentReaderName;
 
