@@ -371,7 +371,7 @@ namespace MiniSensApplication
             try
             {
 
-                bool hasNociFlag = true;
+                bool isNewTag = true;
 
                 byte ant = tagData.Antenna;
                 string epc = ReaderAPI.Util.ConvertByteArrayToHexWordString(tagData.EPC);
@@ -395,9 +395,9 @@ namespace MiniSensApplication
                             // gets its count raised and its time refreshed, and no new row is
                             // added.
                             if (row["EPC"].ToString() == epc)
-                                hasNociFlag = false;
+                                isNewTag = false;
 
-                            if (hasNociFlag == false)
+                            if (isNewTag == false)
                             {
                                 row["TotalCount"] = int.Parse(row["TotalCount"].ToString()) + 1;
                                 row["Time"] = time;
@@ -406,7 +406,7 @@ namespace MiniSensApplication
                         }
                     }
 
-                    if (hasNociFlag)
+                    if (isNewTag)
                     {
 
                         DataRow newRow = mDt.NewRow();
