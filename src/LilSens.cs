@@ -77,7 +77,7 @@ namespace MiniSensApplication
 
                 string deviceId = device["DeviceID"] as string;
 
-                string manufac = device["Manufacturer"] as string;
+                string manufacturer = device["Manufacturer"] as string;
 
                 // Both parts come back as an empty string when the DeviceID has no VID_ or PID_
                 // segment, so the comparison below is simply false for such devices.
@@ -99,7 +99,7 @@ namespace MiniSensApplication
 
                     if (!string.IsNullOrEmpty(vid) && !string.IsNullOrEmpty(pid))
                     {
-                        USBDTO s200 = new USBDTO
+                        USBDTO usbDevice = new USBDTO
                         {
                             name = name + i.ToString(),
                             usbvidandpid = vid + "," + pid
