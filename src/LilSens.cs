@@ -188,7 +188,7 @@ namespace MiniSensApplication
 
             btnStop.Enabled = false;
             // Start is enabled only once a connection exists; Stop stays off until inventory runs.
-            btnStart.Enabled = (connected ? true : false);
+            btnStart.Enabled = connected;
         }
 
         private void DisconnectFromReader()
@@ -243,7 +243,7 @@ namespace MiniSensApplication
             ScanParameterNode tpn = Common.DemoConfig.GetScanParameterNode(rn);
 
             scanTagParam.Antenna = uint.Parse(tpn.Antenna, System.Globalization.NumberStyles.HexNumber);
-            scanTagParam.IsLoop = ((tpn.IsLoop.ToLower() == "true")) ? true : false;
+            scanTagParam.IsLoop = tpn.IsLoop.ToLower() == "true";
 
             if (!string.IsNullOrEmpty(tpn.SelectParam))
             {
