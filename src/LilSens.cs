@@ -116,7 +116,6 @@ namespace MiniSensApplication
                 Console.WriteLine("foreach Enum.GetValues(Protocol");
             }
 
-            int index = 0;
             foreach (string rn in Common.Readers.Keys)
             {
                 Console.WriteLine("foreach Common.Readers.Keys");
@@ -223,10 +222,8 @@ namespace MiniSensApplication
             // A new table on every start clears the grid, so counts begin afresh with each Start.
             initTagDataTable();
             string outMessage = "";
-            bool started = false;
             if (Common.Reader.TagInventory(getScanTagParam(Common.Reader.ReaderName), ref outMessage))
             {
-                started = true;
                 lblStatus.Text = "Reading Tags on " + Common.Reader.ReaderName + ".";
                 btnStart.Enabled = false;
                 btnStop.Enabled = true;
@@ -360,10 +357,9 @@ namespace MiniSensApplication
 
         private void display(string readerName, ReaderAPI.EntityClass.RxdTagData tagData)
         {
-            displayHandle ds = new displayHandle(displayMethod);
             // BeginInvoke queues the update on the UI thread and returns at once, so the reader's
             // callback never blocks on the grid.
-            this.dgvTagReads.BeginInvoke(ds, readerName, tagData);
+            this.dgvTagReads.BeginInvoke(new displayHandle(displayMethod), readerName, tagData);
         }
 
         private void displayMethod(string readerName, ReaderAPI.EntityClass.RxdTagData tagData)
